@@ -1,0 +1,54 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ObstraclePlacementScreen : UIScreen
+{
+   public Text heading;
+   public Text currentEffectText;
+   public string textBefore = "Place an Obstracle ", textAfter = "!";
+   string player = "player";
+
+   /// <summary>
+   /// This hides UIScreen's OnEnable, so the initial selection is repeated here before subscribing.
+   /// </summary>
+   void OnEnable()
+   {
+	   if(firstActive != null)
+		{
+			UIScreen.SetSelectedUIItem(firstActive.gameObject);
+		}
+	   PlaceOnTrackPathGizmo.EffectModuleSelected += OnEffectModuleSelected;
+   }
+   void OnDisable()
+   {
+	   // Unsubscribes so a disabled screen never reacts to the static selection event.
+	   PlaceOnTrackPathGizmo.EffectModuleSelected -= OnEffectModuleSelected;
+   }
+   
+   void OnEffectModuleSelected(EffectModule effectModule)
+   {
+	   SetEffectName(effectModule.displayName);
+   }
+
+   public void SetPlayer(string name)
+   {
+	   heading.text = textBefore + name + textAfter;
+   }
+
+   public void SetEffectName(string name)
+   {
+	   currentEffectText.text = name;
+   }
+
+	public void NextObstracle()
+	{
+		// Nothing happens while no handler is assigned.
+		PlaceOnTrackPathGizmo.NextObstracle?.Invoke();
+	}
+
+	public void PreviousObstracle()
+	{
+		PlaceOnTrackPathGizmo.PreviousObstracle?.Invoke();
+	}
+
+}
