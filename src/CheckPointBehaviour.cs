@@ -40,7 +40,7 @@ public class CheckPointBehaviour : MonoBehaviour
             ChunkInfo chunk;
             if(_chunk.gameObject.TryGetComponent(out chunk))
             {
-                if(chunk.type == ChunkInfo.ChunkType.CHECKPOINT)
+                if(chunk.type == ChunkInfo.ChunkType.Checkpoint)
                 {
                 }
             }

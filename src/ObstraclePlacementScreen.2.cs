@@ -1,12 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ObstraclePlacementScreen : UIScreen
+public partial class ObstraclePlacementScreen : UIScreen
 {
-   public Text heading;
    public Text currentEffectText;
-   public string textBefore = "Place an Obstracle ", textAfter = "!";
-   string player = "player";
 
    /// <summary>
    /// This hides UIScreen's OnEnable, so the initial selection is repeated here before subscribing.
@@ -28,11 +25,6 @@ public class ObstraclePlacementScreen : UIScreen
    void OnEffectModuleSelected(EffectModule effectModule)
    {
 	   SetEffectName(effectModule.displayName);
-   }
-
-   public void SetPlayer(string name)
-   {
-	   heading.text = textBefore + name + textAfter;
    }
 
    public void SetEffectName(string name)

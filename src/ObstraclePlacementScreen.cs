@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Labels the obstacle placement phase with the placing player's name.
 /// </summary>
-public class ObstraclePlacementScreen : UIScreen
+public partial class ObstraclePlacementScreen : UIScreen
 {
     public TextMeshProUGUI placePlayerText;
 
