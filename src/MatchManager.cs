@@ -338,6 +338,9 @@ public class MatchManager : MonoBehaviour
     private void OnMapGenerated(BezierPath path)
     {
         trackPath = path;
+        // Chunks taken back while generating registered their checkpoints too, so the count is
+        // taken again from the finished track.
+        race.numberOfCheckpoints = iTrack.GetComponentsInChildren<TrackCheckpointTrigger>().Length;
         stage = MatchStage.MapConfirmation;
         mapGeneratingScreen.Disable();
         mapConfirmationScreen.Enable();
@@ -422,6 +425,7 @@ public class MatchManager : MonoBehaviour
         {
             MusicPlayer.PauseTrackEvent?.Invoke();
             CloseMenu();
+            confirmReadyScreen.Disable();
             race.GetCurrentCompetitor().tries = 0;
             lapStarted = false;
             race.FilterCompetitorsWithNoTries();
