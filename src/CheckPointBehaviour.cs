@@ -24,11 +24,21 @@ public class CheckPointBehaviour : MonoBehaviour
     {
         // The queue is rebuilt each time a track is generated.
         TrackGenerator.OnMapGenerated += InitializeCheckPointHandling;
+        TrackCheckpointTrigger.reachedCheckpoint += OnReachedCheckpoint;
     }
 
     private void OnDisable()
     {
         TrackGenerator.OnMapGenerated -= InitializeCheckPointHandling; 
+        TrackCheckpointTrigger.reachedCheckpoint -= OnReachedCheckpoint;
+    }
+
+    /// <summary>
+    /// A checkpoint reports its spawn point, which sits in the checkpoint's chunk.
+    /// </summary>
+    void OnReachedCheckpoint(Transform spawnPos)
+    {
+        SplitTime(spawnPos.parent.gameObject);
     }
 
     void InitializeCheckPointHandling()
@@ -42,6 +52,7 @@ public class CheckPointBehaviour : MonoBehaviour
             {
                 if(chunk.type == ChunkInfo.ChunkType.Checkpoint)
                 {
+                    checkPoints.Enqueue(_chunk.gameObject);
                 }
             }
         }

@@ -24,6 +24,7 @@ public class MusicPlayer : MonoBehaviour
     private float volume = 1f;
     private float userVolume;
     private int currentTrackID = -1;
+    private int previousTrackID = -1;
     private float currentTrackPlayTime;
     private bool pauseOnZeroVolume;
     
@@ -182,10 +183,15 @@ public class MusicPlayer : MonoBehaviour
             trackID = Random.Range(0, this.playlist.tracks.Count);
         }
 
+        SetTrack(trackID);
+    }
+
+    private void SetTrack(int trackID)
+    {
+        this.previousTrackID = this.currentTrackID;
         this.currentTrackID = trackID;
         this.source.clip = this.playlist.tracks[trackID];
         this.currentTrackPlayTime = this.source.clip.length;
-
     }
 
     private void SetVolume(float volume)
@@ -200,8 +206,18 @@ public class MusicPlayer : MonoBehaviour
         Play();
     }
 
+    /// <summary>
+    /// Goes back to the track that played before the current one; pressed again, it returns.
+    /// </summary>
     public void PreviousTrack()
     {
+        if (this.previousTrackID < 0)
+        {
+            return;
+        }
+        Pause();
+        SetTrack(this.previousTrackID);
+        Play();
     }
     
     private void UserVolumeUp()
@@ -216,10 +232,12 @@ public class MusicPlayer : MonoBehaviour
 
     public void Mute()
     {
+        this.source.mute = true;
     }
 
     public void UnMute()
     {
+        this.source.mute = false;
     }
 
     /// <summary>

@@ -45,11 +45,13 @@ public class RaceFinishedUI : MonoBehaviour
     private void OnEnable()
     {
         controls.Drive.Enable();
+        TrackFinishTrigger.reachedFinish += DisplayOverlay;
     }
 
     private void OnDisable()
     {
         controls.Drive.Disable();
+        TrackFinishTrigger.reachedFinish -= DisplayOverlay;
     }
     
     /// <summary>

@@ -46,12 +46,16 @@ public class RacingUI : MonoBehaviour
     {
         RaceStartUI.OnTimerFinished += DisplayOverlay;
         RaceStartUI.OnTimerFinished += StartTimer;
+        TrackFinishTrigger.reachedFinish += PauseTimer;
+        TrackFinishTrigger.reachedFinish += HideOverlay;
     }
 
     void OnDisable()
     {
         RaceStartUI.OnTimerFinished -= DisplayOverlay;
         RaceStartUI.OnTimerFinished -= StartTimer;
+        TrackFinishTrigger.reachedFinish -= PauseTimer;
+        TrackFinishTrigger.reachedFinish -= HideOverlay;
     }
 
     void DisplayOverlay()

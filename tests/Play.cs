@@ -12,11 +12,12 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-    public static void Start(string scene, int seed = 3)
+    public static void Start(string scene, int seed = 3, params string[] timeTrialPlayers)
     {
         Engine.Reset();
         UnityEngine.Random.InitState(seed);
         PlayerDataHandler.ClearPlayers();
+        foreach (string player in timeTrialPlayers) PlayerDataHandler.AddPlayer(player);
         Scenes.Start(scene);
     }
 
@@ -51,6 +52,16 @@ public static class Play
         Until(() => !Screen().Contains("countDownText"), 5);
     }
 
+    /// <summary>Moves the placement cursor forward that many frames, picks the module that many
+    /// presses of E further on, and places it.</summary>
+    public static void Place(int framesForward, int nextPresses)
+    {
+        for (int i = 0; i < nextPresses; i++) Commands.Press("E");
+        Commands.Hold("W", framesForward / (float)Engine.FramesPerSecond);
+        Commands.Press("Enter");
+        Commands.Release("Enter");
+    }
+
     public static void Until(Func<bool> done, float seconds)
     {
         for (int frames = 0; !done(); frames++)
@@ -60,23 +71,25 @@ public static class Play
         }
     }
 
-    /// <summary>The points along the road in driving order: each chunk's Path points, then the finish.</summary>
-    public static List<Vector3> Road()
+    /// <summary>The points along the road in driving order: each chunk's Path points, then the finish;
+    /// around checkpoints, eight units to the side of their triggers.</summary>
+    public static List<Vector3> Road(bool aroundCheckpoints = false)
     {
         var points = new List<Vector3>();
         foreach (Transform chunk in Find<TrackGenerator>().transform)
         {
             if (chunk.GetComponent<ChunkInfo>() == null) continue;
-            for (Transform p = chunk.Find("Path"); p != null; p = p.Find("Path")) points.Add(p.position);
+            Vector3 side = aroundCheckpoints && chunk.Find("CheckpointTrigger") != null ? chunk.rotation * new Vector3(8, 0, 0) : Vector3.zero;
+            for (Transform p = chunk.Find("Path"); p != null; p = p.Find("Path")) points.Add(p.position + side);
             if (chunk.Find("FinishTrigger") != null) points.Add(chunk.Find("FinishTrigger").position);
         }
         return points;
     }
 
     /// <summary>Holds W and steers with A and D towards the next point of the road until done.</summary>
-    public static void Drive(Func<bool> done, float seconds)
+    public static void Drive(Func<bool> done, float seconds, bool aroundCheckpoints = false)
     {
-        List<Vector3> road = Road();
+        List<Vector3> road = Road(aroundCheckpoints);
         int next = 0;
         InputSystem.SetKey("w", true);
         Until(() =>
