@@ -56,10 +56,15 @@ public static class Play
     /// presses of E further on, and places it.</summary>
     public static void Place(int framesForward, int nextPresses)
     {
-        for (int i = 0; i < nextPresses; i++) Commands.Press("E");
+        for (int i = 0; i < nextPresses; i++) Tap("E");
         Commands.Hold("W", framesForward / (float)Engine.FramesPerSecond);
-        Commands.Press("Enter");
-        Commands.Release("Enter");
+        Tap("Enter");
+    }
+
+    public static void Tap(string key)
+    {
+        Commands.Press(key);
+        Commands.Release(key);
     }
 
     public static void Until(Func<bool> done, float seconds)
