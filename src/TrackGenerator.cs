@@ -178,6 +178,9 @@ public class TrackGenerator : MonoBehaviour
                         }
                         else
                         {
+                            // The last batch is checked too before the checks are switched off.
+                            if (AmbientChunk.EnableCollisionChecks != null)
+                                AmbientChunk.EnableCollisionChecks();
                             if (AmbientChunk.DisableCollisionChecks != null)
                                 AmbientChunk.DisableCollisionChecks();
                             placedAmbientChunks = true;
