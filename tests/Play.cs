@@ -95,7 +95,8 @@ public static class Play
     public static void Drive(Func<bool> done, float seconds, bool aroundCheckpoints = false)
     {
         List<Vector3> road = Road(aroundCheckpoints);
-        int next = 0;
+        Vector3 start = Find<ArcadeCarController>().transform.position;
+        int next = road.IndexOf(road.OrderBy(p => Vector3.Distance(Flat(start), p)).First());
         InputSystem.SetKey("w", true);
         Until(() =>
         {

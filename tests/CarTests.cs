@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CarTests
+{
+    static ArcadeCarController Car() => Play.Find<ArcadeCarController>();
+
+    static float Speed() => Vector3.Dot(Car().Rigidbody.velocity, Car().transform.forward);
+
+    /// <summary>A straight track; the modules are placed the given frames apart along it, each
+    /// that many presses of E after the one before, and the lap is started.</summary>
+    static GameObject[] PlaceAndStartLap(params (int frames, int nexts)[] modules)
+    {
+        Play.StartMatch(2, seed: 59);
+        Play.Click("Confirm");
+        foreach (var (frames, nexts) in modules) Play.Place(frames, nexts);
+        GameObject[] pickups = Play.FindAll<EffectModule>().Where(m => m.transform.parent == null)
+            .Select(m => m.transform.GetChild(0).gameObject).ToArray();
+        Play.Click("Done");
+        Engine.Run(1.1f);
+        Play.Click("Ready");
+        Play.Until(() => !Play.Screen().Contains("countDownText"), 5);
+        return pickups;
+    }
+
+    [Fact]
+    public void KeysDriveTheCarUpToItsTopSpeedAndTheMusicFollows()
+    {
+        Play.StartMatch(2, seed: 59);
+        Play.ToLap();
+        AudioSource music = Play.Find<MusicPlayer>().GetComponent<AudioSource>();
+        Commands.Press("W");
+        Engine.Run(3);
+        Assert.Equal(20f, Speed(), 2);
+        Assert.Equal(0.5f, music.volume, 2);
+
+        Commands.Hold("D", 0.3f);
+        Commands.Release("W");
+        Assert.True(Car().transform.forward.x < -0.3f);
+        Assert.Equal(0f, Vector3.Distance(Car().transform.forward, Car().Rigidbody.velocity.normalized), 3);
+
+        Commands.Hold("Space", 3);
+        Assert.Equal(-10f, Speed(), 2);
+    }
+
+    [Fact]
+    public void PickupsTakeEffectHideAndReturnAtTheNextTry()
+    {
+        GameObject[] pickups = PlaceAndStartLap((30, 2), (30, 5));
+        GameObject rocket = pickups[0], stop = pickups[1];
+        Assert.Equal("RocketEffect", rocket.tag);
+        float angle = rocket.transform.localRotation.eulerAngles.z;
+        Engine.Run(1);
+        Assert.Equal((angle + 45) % 360, rocket.transform.localRotation.eulerAngles.z, 0);
+
+        Play.Drive(() => !rocket.activeSelf, 10);
+        Assert.True(Speed() > 30);
+
+        Play.Drive(() => !stop.activeSelf, 10);
+        Vector3 velocity = Car().Rigidbody.velocity;
+        Assert.True(new Vector3(velocity.x, 0, velocity.z).magnitude < 0.5f);
+        float height = Car().transform.position.y;
+        Engine.Run(1);
+        Assert.True(Car().transform.position.y > height + 1);
+
+        Play.Tap("T");
+        Assert.True(rocket.activeSelf && stop.activeSelf);
+        Play.Tap("Escape");
+        Play.Click("New track");
+        Assert.Empty(Play.FindAll<EffectModule>());
+    }
+
+    [Fact]
+    public void TimedEffectsPutTheCarsStatsBack()
+    {
+        (int module, Func<ArcadeCarController.Stats, bool> changed, float seconds)[] effects =
+        {
+            (1, s => s.TopSpeed == 30 && s.AccelerationCurve == 1, 3),
+            (3, s => s.TopSpeed == 10, 3),
+            (5, s => s.Grip == 0.1f && s.Steer == 30, 2),
+        };
+        foreach (var (module, changed, seconds) in effects)
+        {
+            GameObject pickup = PlaceAndStartLap((30, module))[0];
+            ArcadeCarController.Stats original = Car().baseStats;
+            Play.Drive(() => !pickup.activeSelf, 10);
+            Assert.True(changed(Car().baseStats), pickup.tag);
+            Engine.Run(seconds - 0.1f);
+            Assert.True(changed(Car().baseStats), pickup.tag);
+            Engine.Run(0.2f);
+            Assert.Equal(original, Car().baseStats);
+        }
+    }
+}
