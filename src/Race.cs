@@ -229,7 +229,8 @@ public class Race
     {
         if (!c1.lapCompleted)
         {
-            return 1;
+            // Two competitors without a lap keep their order.
+            return c2.lapCompleted ? 1 : 0;
         }
 
         if (!c2.lapCompleted)
