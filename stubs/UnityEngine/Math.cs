@@ -189,8 +189,6 @@ namespace UnityEngine
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static float Max(float a, float b) => Math.Max(a, b);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;

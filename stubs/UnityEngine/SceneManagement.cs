@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
-        public bool IsValid() => data != null;
     }
 
     public class AsyncOperation

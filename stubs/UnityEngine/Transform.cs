@@ -116,6 +116,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin, anchorMax, sizeDelta;
+        public Vector2 sizeDelta;
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine.EventSystems
         /// <summary>The most recently enabled event system.</summary>
         public static EventSystem current { get; internal set; }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
         void OnEnable() => current = this;
 
         void OnDisable()
@@ -31,7 +29,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Selects the object and sends OnSelect to its select handlers.</summary>
         public void SetSelectedGameObject(GameObject selected)
         {
-            currentSelectedGameObject = selected;
             if (selected == null) return;
             foreach (ISelectHandler handler in selected.components.OfType<ISelectHandler>().ToArray())
                 handler.OnSelect(new BaseEventData());
