@@ -48,8 +48,8 @@ public class CarTests
     [Fact]
     public void PickupsTakeEffectHideAndReturnAtTheNextTry()
     {
-        GameObject[] pickups = PlaceAndStartLap((30, 2), (30, 5));
-        GameObject rocket = pickups[0], stop = pickups[1];
+        GameObject[] pickups = PlaceAndStartLap((30, 2), (30, 2), (30, 3));
+        GameObject rocket = pickups[0], rebound = pickups[1], stop = pickups[2];
         Assert.Equal("RocketEffect", rocket.tag);
         float angle = rocket.transform.localRotation.eulerAngles.z;
         Engine.Run(1);
@@ -57,8 +57,10 @@ public class CarTests
 
         Play.Drive(() => !rocket.activeSelf, 10);
         Assert.True(Speed() > 30);
+        Play.Drive(() => !rebound.activeSelf, 10);
+        Assert.True(Speed() < -30);
 
-        Play.Drive(() => !stop.activeSelf, 10);
+        Play.Drive(() => !stop.activeSelf, 20);
         Vector3 velocity = Car().Rigidbody.velocity;
         Assert.True(new Vector3(velocity.x, 0, velocity.z).magnitude < 0.5f);
         float height = Car().transform.position.y;
@@ -66,7 +68,7 @@ public class CarTests
         Assert.True(Car().transform.position.y > height + 1);
 
         Play.Tap("T");
-        Assert.True(rocket.activeSelf && stop.activeSelf);
+        Assert.True(rocket.activeSelf && rebound.activeSelf && stop.activeSelf);
         Play.Tap("Escape");
         Play.Click("New track");
         Assert.Empty(Play.FindAll<EffectModule>());
