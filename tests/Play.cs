@@ -74,6 +74,7 @@ public static class Play
             Assert.True(frames < seconds * Engine.FramesPerSecond, "timed out");
             Engine.Frame();
         }
+        Assert.Empty(Engine.exceptions);
     }
 
     /// <summary>The points along the road in driving order: each chunk's Path points, then the finish;
