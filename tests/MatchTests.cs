@@ -177,6 +177,7 @@ public class MatchTests
         Assert.Contains("Ready/readyText: Blue", Play.Screen());
         Play.Tap("Escape");
         Play.Click("Give up");
+        Assert.DoesNotContain("readyText", Play.Screen());
 
         string[] rows = Play.Screen().Split('\n').Where(l => l.Contains("FinishedTrack/leaderboardPanel")).Select(l => l.Split(": ")[1].Trim()).ToArray();
         Assert.Equal(new[] { "1", time, "Red", "2", "Blue" }, rows);
