@@ -14,15 +14,12 @@ public class CarTests
     static GameObject[] PlaceAndStartLap(params (int frames, int nexts)[] modules)
     {
         Play.StartMatch(2, seed: 59);
-        Play.Click("Confirm");
-        foreach (var (frames, nexts) in modules) Play.Place(frames, nexts);
-        GameObject[] pickups = Play.FindAll<EffectModule>().Where(m => m.transform.parent == null)
+        Play.ToLap(() =>
+        {
+            foreach (var (frames, nexts) in modules) Play.Place(frames, nexts);
+        });
+        return Play.FindAll<EffectModule>().Where(m => m.transform.parent == null)
             .Select(m => m.transform.GetChild(0).gameObject).ToArray();
-        Play.Click("Done");
-        Engine.Run(1.1f);
-        Play.Click("Ready");
-        Play.Until(() => !Play.Screen().Contains("countDownText"), 5);
-        return pickups;
     }
 
     [Fact]

@@ -42,10 +42,12 @@ public static class Play
         Until(() => Screen().Contains("Confirm"), 20);
     }
 
-    /// <summary>From the map confirmation through placement and the ready screen to a running lap.</summary>
-    public static void ToLap()
+    /// <summary>From the map confirmation through placement, with what place does, and the ready
+    /// screen to a running lap.</summary>
+    public static void ToLap(Action place = null)
     {
         Click("Confirm");
+        place?.Invoke();
         Click("Done");
         Engine.Run(1.1f);
         Click("Ready");
