@@ -104,6 +104,7 @@ public class MatchManager : MonoBehaviour
                 reachedFinishScreen.Enable();
                 string text = "Try Again!";
                 reachedFinishScreen.SetTexts(text, 0F);
+                reachedFinishScreen.SetLeaderboard(race.GetCompleteLeaderboard());
             }
         }
     }
@@ -156,6 +157,7 @@ public class MatchManager : MonoBehaviour
         SetNewCarPosition(carStartPos, carStartRotation, this.race.GetCurrentCompetitor().profile.color);
         
         gameHUDScreen.Enable();
+        gameHUDScreen.UpdateCurrentPlayer(race.GetCurrentCompetitor().profile.name);
         gameHUDScreen.UpdateLeaderboard(race.competitors);
         gameHUDScreen.UpdateSplitTime(0f);
         gameHUDScreen.UpdateTime(0f);
@@ -212,6 +214,7 @@ public class MatchManager : MonoBehaviour
         gameHUDScreen.UpdateTime(0f);
         this.lapStarted = true;
         this.lap = new Lap();
+        this.lastCheckpointSpawn = null;
         CarGhost.startGhosts?.Invoke();
         countDownScreen.Disable();
         this.carInstance.EnableDriving();
@@ -244,6 +247,7 @@ public class MatchManager : MonoBehaviour
         SetNewCarPosition(carStartPos, carStartRotation, this.race.GetCurrentCompetitor().profile.color);
         
         gameHUDScreen.Enable();
+        gameHUDScreen.UpdateCurrentPlayer(race.GetCurrentCompetitor().profile.name);
         gameHUDScreen.UpdateLeaderboard(race.competitors);
         gameHUDScreen.UpdateSplitTime(0f);
         gameHUDScreen.UpdateTime(0f);
@@ -381,6 +385,7 @@ public class MatchManager : MonoBehaviour
                 text = "Try Again!";
             }
             reachedFinishScreen.SetTexts(text, lap.time);
+            reachedFinishScreen.SetLeaderboard(race.GetCompleteLeaderboard());
         }
     }
     
@@ -426,9 +431,12 @@ public class MatchManager : MonoBehaviour
             MusicPlayer.PauseTrackEvent?.Invoke();
             CloseMenu();
             confirmReadyScreen.Disable();
-            race.GetCurrentCompetitor().tries = 0;
+            Competitor competitor = race.GetCurrentCompetitor();
+            competitor.tries = 0;
             lapStarted = false;
-            race.FilterCompetitorsWithNoTries();
+            // The racer is out wherever they stand in the list, not only when last.
+            race.competitors.Remove(competitor);
+            race.eliminated.Add(competitor);
             NextPlayersLapTurn();
         }
     }

@@ -29,6 +29,7 @@ public class ReachedFinishScreen : UIScreen
     /// </summary>
     public void SetLeaderboard(List<Competitor> completeLeaderboard)
     {
+        Restart();
         if (completeLeaderboard.Count >= 1)
         {
             int rank = 1;

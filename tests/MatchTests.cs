@@ -109,6 +109,7 @@ public class MatchTests
     {
         Play.StartMatch(2);
         Play.ToLap();
+        Assert.Contains("HUD/currentRacingPlayerText: Red", Play.Screen());
         Play.Drive(() => Play.Find<ArcadeCarController>().transform.position.z < -150, 30, aroundCheckpoints: true);
         Assert.DoesNotContain("playerActionText", Play.Screen());
         Assert.Contains("splitText: 0:00.000", Play.Screen());
@@ -121,19 +122,28 @@ public class MatchTests
         Assert.DoesNotContain("splitText: 0:00.000", screen);
         string time = screen.Split('\n').Single(l => l.Contains("bestLapText")).Split(": ")[1];
         Assert.Contains("HUD/scoreText: " + time, screen);
+        string[] rows = { "1", time.Trim(), "Red", "2", "RUNNING...", "Blue" };
+        Assert.Equal(rows, Play.Rows("ReachedFinish"));
 
         Play.Click("Next");
         Engine.Run(0.2f);
+        Assert.Contains("HUD/currentRacingPlayerText: Blue", Play.Screen());
         Play.Click("Ready");
+        // Blue's lap has reached no checkpoint yet, so a reset goes to the start, not to Red's last one.
+        Play.Until(() => !Play.Screen().Contains("countDownText"), 4);
+        Commands.Hold("W", 0.5f);
+        Play.Tap("R");
+        Assert.Equal(new Vector3(0f, 0.8f, -7.1f), Play.Find<ArcadeCarController>().transform.position);
         Play.Until(() => Play.Screen().Contains("playerActionText"), 30);
         Assert.Contains("playerActionText: Try Again!", Play.Screen());
+        Assert.Equal(rows, Play.Rows("ReachedFinish"));
         Assert.True(Play.Screen().Split('\n').Single(l => l.Contains("HUD/scoreText")).CompareTo("MatchManager(Clone)/HUD/scoreText: " + time) > 0);
     }
 
     [Fact]
     public void InRaceKeysResetRestartAndOpenTheMenu()
     {
-        Play.StartMatch(2);
+        Play.StartMatch(3);
         Play.ToLap();
         Commands.Hold("W", 1);
         Play.Tap("R");
@@ -157,6 +167,12 @@ public class MatchTests
         Play.Tap("Escape");
         Assert.DoesNotContain("Give up", Play.Screen());
 
+        // Red gives up while Blue and Green, after Red in the list, have no lap yet: Red is out all the same.
+        Play.Tap("Escape");
+        Play.Click("Give up");
+        Engine.Run(0.2f);
+        Assert.Contains("Ready/readyText: Blue", Play.Screen());
+
         Play.Tap("Escape");
         Play.Click("New track");
         Assert.Contains("Generating map...", Play.Screen());
@@ -179,8 +195,7 @@ public class MatchTests
         Play.Click("Give up");
         Assert.DoesNotContain("readyText", Play.Screen());
 
-        string[] rows = Play.Screen().Split('\n').Where(l => l.Contains("FinishedTrack/leaderboardPanel")).Select(l => l.Split(": ")[1].Trim()).ToArray();
-        Assert.Equal(new[] { "1", time, "Red", "2", "Blue" }, rows);
+        Assert.Equal(new[] { "1", time, "Red", "2", "Blue" }, Play.Rows("FinishedTrack"));
 
         Play.Click("Next race");
         Play.Until(() => Play.Screen().Contains("Confirm"), 10);

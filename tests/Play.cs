@@ -25,6 +25,10 @@ public static class Play
 
     public static string Screen() => Commands.Show();
 
+    /// <summary>The texts of a screen's leaderboard rows, in order.</summary>
+    public static string[] Rows(string screen) => Screen().Split('\n')
+        .Where(l => l.Contains(screen + "/leaderboardPanel")).Select(l => l.Split(": ")[1].Trim()).ToArray();
+
     public static T Find<T>() where T : class =>
         Engine.LiveObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
 
