@@ -85,7 +85,7 @@ public static class Commands
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    /// <summary>Every visible text by its object, then the buttons that can be clicked.</summary>
+    /// <summary>Every visible text by its object, the sounds that play, then the buttons that can be clicked.</summary>
     public static string Show()
     {
         var screen = new StringBuilder();
@@ -95,6 +95,12 @@ public static class Commands
             TextMeshProUGUI tmp = go.GetComponent<TextMeshProUGUI>();
             string shown = text != null && text.enabled ? text.text : tmp != null && tmp.enabled ? tmp.text : "";
             if (shown != "") screen.AppendLine($"{PathOf(go.transform)}: {shown.Replace("\n", " | ")}");
+        }
+        foreach (GameObject go in Engine.LiveObjects())
+        {
+            AudioSource source = go.GetComponent<AudioSource>();
+            if (source != null && source.isPlaying)
+                screen.AppendLine($"{PathOf(go.transform)}: sound {source.clip.name}, volume {source.volume.ToString("0.00", CultureInfo.InvariantCulture)}{(source.mute ? ", muted" : "")}");
         }
         var buttons = Engine.LiveObjects().Where(go => go.GetComponent<Button>() != null).Select(go => go.name);
         screen.AppendLine("buttons: " + string.Join(", ", buttons));

@@ -253,6 +253,7 @@ public class MusicPlayer : MonoBehaviour
     public void Play()
     {
         this.volume = 1f;
+        this.pauseOnZeroVolume = false;
         source.Play();
     }
 }

@@ -38,6 +38,8 @@ public class MusicTests
         for (int i = 0; i < 12; i++) Play.Tap("-");
         Assert.Equal(0f, source.volume, 3);
         Play.Tap("=");
+        // The track that N started is still playing once the volume comes back.
+        Assert.True(source.isPlaying);
 
         player.Mute();
         Engine.Run(0.1f);
