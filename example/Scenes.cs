@@ -242,7 +242,8 @@ public static class Scenes
     {
         car.tag = "CarCollider";
         car.AddComponent<Rigidbody>();
-        Collider(car, Box(new Vector3(-1, -0.5f, -2), new Vector3(1, 0.5f, 2)), "Default", false);
+        // Down to the wheels' bottom, so the car rests on the road at the height it starts at.
+        Collider(car, Box(new Vector3(-1, -0.8f, -2), new Vector3(1, 0.5f, 2)), "Default", false);
         var controller = car.AddComponent<ArcadeCarController>();
         controller.baseStats = new ArcadeCarController.Stats { TopSpeed = 20, AccelerationCurve = 0.5f, Grip = 1, Steer = 120 };
         car.AddComponent<CarVisuals>().carMesh = Body(car.transform);
@@ -314,7 +315,8 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A 20 by 20 tile whose road enters at its origin and runs along -Z; a turn (1 left, -1 right)
+    /// A 20 by 20 tile whose road, a solid collider that the car rests on, enters at its origin and
+    /// runs along -Z; a turn (1 left, -1 right)
     /// leaves by the side. The nested Path points follow the road; the first one's x scale is the
     /// road's half-width, which the points below it share.
     /// </summary>
@@ -328,7 +330,9 @@ public static class Scenes
         info.ambientPositions = new List<Vector3> { new Vector3(15, 0, -10), new Vector3(-15, 0, -10) };
         info.ambientRotations = new List<Quaternion> { Quaternion.identity, Quaternion.identity };
         info.ambientTypes = new List<AmbientChunk.SideType> { AmbientChunk.SideType.RaceFlat, AmbientChunk.SideType.RaceFlat };
-        Visual(root, Box(new Vector3(-10, -0.1f, -20), new Vector3(10, 0, 0)), "Road");
+        Mesh road = Box(new Vector3(-10, -0.1f, -20), new Vector3(10, 0, 0));
+        Visual(root, road, "Road");
+        Collider(root, road, "Default", false);
         Collider(Child(root.transform, "ChunkCollider"), Box(new Vector3(-9.5f, 0, -19.5f), new Vector3(9.5f, 2, -0.5f)), "ChunkSizeCollision", false);
 
         const float halfWidth = 4f;

@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Drives the car from the Drive controls once driving is enabled. The stats are read every physics
-/// step, so pickups that change them take effect at once.
+/// Drives the car from the Drive controls once driving is enabled, while it stands on something solid;
+/// in the air it keeps its velocity. The stats are read every physics step, so pickups that change
+/// them take effect at once.
 /// </summary>
 [RequireComponent(typeof(Rigidbody))]
 public class ArcadeCarController : MonoBehaviour
@@ -28,12 +29,14 @@ public class ArcadeCarController : MonoBehaviour
 
     public Rigidbody Rigidbody { get; private set; }
 
+    private Collider carCollider;
     private ControlBindings controls;
     private bool canDrive;
 
     private void Awake()
     {
         Rigidbody = GetComponent<Rigidbody>();
+        carCollider = GetComponent<Collider>();
         controls = new ControlBindings();
     }
 
@@ -55,9 +58,23 @@ public class ArcadeCarController : MonoBehaviour
         canDrive = true;
     }
 
+    /// <summary>
+    /// A thin box at the bottom of the car finds the solid colliders it stands on.
+    /// </summary>
+    private bool OnGround()
+    {
+        Bounds bounds = carCollider.bounds;
+        // The own collider is off during the box query so the car does not find itself.
+        carCollider.enabled = false;
+        bool grounded = Physics.CheckBox(new Vector3(bounds.center.x, bounds.min.y, bounds.center.z),
+            new Vector3(bounds.extents.x, 0.01f, bounds.extents.z), Quaternion.identity, LayerMask.GetMask("Default"), QueryTriggerInteraction.Ignore);
+        carCollider.enabled = true;
+        return grounded;
+    }
+
     private void FixedUpdate()
     {
-        if (!canDrive)
+        if (!canDrive || !OnGround())
         {
             return;
         }

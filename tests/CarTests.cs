@@ -60,11 +60,17 @@ public class CarTests
         Play.Drive(() => !stop.activeSelf, 20);
         Vector3 velocity = Car().Rigidbody.velocity;
         Assert.True(new Vector3(velocity.x, 0, velocity.z).magnitude < 0.5f);
-        float height = Car().transform.position.y;
-        Engine.Run(1);
-        Assert.True(Car().transform.position.y > height + 1);
+        Vector3 stopped = Car().transform.position;
+        // Off the ground the keys do nothing: the car floats where it stopped.
+        Commands.Hold("W", 1);
+        Assert.True(Car().transform.position.y > stopped.y + 1);
+        Assert.True(Vector3.Distance(new Vector3(stopped.x, 0, stopped.z), new Vector3(Car().transform.position.x, 0, Car().transform.position.z)) < 1);
+        // Once the lift ends it comes down onto the road and finishes the lap.
+        Play.Drive(() => Play.Screen().Contains("Nice!"), 30);
+        Assert.Equal(stopped.y, Car().transform.position.y, 3);
 
-        Play.Tap("T");
+        Play.Click("Next");
+        Engine.Run(0.2f);
         Assert.True(rocket.activeSelf && rebound.activeSelf && stop.activeSelf);
         Play.Tap("Escape");
         Play.Click("New track");

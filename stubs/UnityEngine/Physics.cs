@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics, plain: colliders are world boxes taken from their mesh and
-// transform, rigidbodies move by their velocity each fixed step with no gravity and no solid
-// collisions, and trigger enters are sent when a pair with a trigger begins to overlap. Not Unity itself.
+// transform, rigidbodies fall by gravity and move by their velocity each fixed step, a body that
+// comes down onto a solid collider rests on its top (no other solid collisions), and trigger enters
+// are sent when a pair with a trigger begins to overlap. Not Unity itself.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -67,6 +68,9 @@ namespace UnityEngine
     public static class Physics
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
+        // Unity's default contact offset: a bottom this little below a top still lands on it.
+        const float contactOffset = 0.01f;
 
         public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask,
             QueryTriggerInteraction queryTriggerInteraction)
@@ -81,10 +85,10 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody body in Engine.LiveObjects().SelectMany(go => go.components.OfType<Rigidbody>()).ToArray())
-                body.transform.position += body.velocity * Time.fixedDeltaTime;
-
             Collider[] colliders = Colliders();
+            foreach (Rigidbody body in Engine.LiveObjects().SelectMany(go => go.components.OfType<Rigidbody>()).ToArray())
+                Fall(body, colliders);
+
             Bounds[] boxes = colliders.Select(c => c.bounds).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();
@@ -102,6 +106,32 @@ namespace UnityEngine
                 SendTrigger(a.gameObject, b);
                 SendTrigger(b.gameObject, a);
             }
+        }
+
+        /// <summary>Gravity, then the move; a box that comes down onto the top of a solid collider of
+        /// another object rests on the highest such top and loses its downward velocity.</summary>
+        static void Fall(Rigidbody body, Collider[] colliders)
+        {
+            body.velocity += gravity * Time.fixedDeltaTime;
+            Collider own = body.GetComponent<Collider>();
+            Vector3 start = body.transform.position;
+            Bounds before = own != null ? own.bounds : new Bounds();
+            body.transform.position += body.velocity * Time.fixedDeltaTime;
+            if (body.velocity.y >= 0 || own == null || !own.InPlay) return;
+            Bounds after = own.bounds;
+            float? top = null;
+            foreach (Collider solid in colliders)
+            {
+                Bounds b = solid.bounds;
+                if (!solid.isTrigger && solid.gameObject != body.gameObject && before.min.y >= b.max.y - contactOffset
+                    && after.min.y < b.max.y && after.min.x < b.max.x && b.min.x < after.max.x
+                    && after.min.z < b.max.z && b.min.z < after.max.z && (top == null || b.max.y > top))
+                    top = b.max.y;
+            }
+            if (top == null) return;
+            // Measured from the start of the step, so a body that already rests keeps its height exactly.
+            body.transform.position = new Vector3(body.transform.position.x, start.y + (top.Value - before.min.y), body.transform.position.z);
+            body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
         }
 
         static void SendTrigger(GameObject target, Collider other)
