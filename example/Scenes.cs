@@ -316,9 +316,8 @@ public static class Scenes
 
     /// <summary>
     /// A 20 by 20 tile whose road, a solid collider that the car rests on, enters at its origin and
-    /// runs along -Z; a turn (1 left, -1 right)
-    /// leaves by the side. The nested Path points follow the road; the first one's x scale is the
-    /// road's half-width, which the points below it share.
+    /// runs along -Z; a turn (1 left, -1 right) leaves by the side. The nested Path points follow the
+    /// road; the first one's x scale is the road's half-width, which the points below it share.
     /// </summary>
     static ChunkInfo Chunk(string name, ChunkInfo.ChunkType type, int turn)
     {
