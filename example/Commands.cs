@@ -52,8 +52,7 @@ public static class Commands
     {
         Button button = Engine.LiveObjects().Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null && b.enabled && b.name == name);
         if (button == null) return $"no button {name}";
-        button.onClick.Invoke();
-        Engine.Frame();
+        Engine.Frame(button.onClick.Invoke);
         return "";
     }
 
@@ -65,22 +64,19 @@ public static class Commands
 
     public static void Press(string key)
     {
-        InputSystem.SetKey(Key(key), true);
-        Engine.Frame();
+        Engine.Frame(() => InputSystem.SetKey(Key(key), true));
     }
 
     public static void Release(string key)
     {
-        InputSystem.SetKey(Key(key), false);
-        Engine.Frame();
+        Engine.Frame(() => InputSystem.SetKey(Key(key), false));
     }
 
     public static void Hold(string key, float seconds)
     {
         InputSystem.SetKey(Key(key), true);
         Engine.Run(seconds);
-        InputSystem.SetKey(Key(key), false);
-        Engine.Frame();
+        Engine.Frame(() => InputSystem.SetKey(Key(key), false));
     }
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
