@@ -86,7 +86,8 @@ public class CarGhost : MonoBehaviour
     }
     private void Update()
     {
-        if (started)
+        // Only once a recorded frame has been played, so a ghost without one reads no frames.
+        if (started && frame > 0)
         {
             // Fraction of the current fixed step already elapsed, usually between 0 and 1; e.g.
             // 0.01 s past fixedTime with a 0.02 s step gives 0.5.

@@ -31,8 +31,9 @@ public class Conterdown : MonoBehaviour
             GameCountTimeText.text = minute.ToString()+":"+string.Format("{0:00}", second); 
             
             // Both parts reach zero only once the displayed time is 0:00, then the track scene
-            // reloads.
+            // reloads; the timer stops there, so the load is started once.
             if(minute <=0 & second<=0){
+                enabled = false;
                 SceneManager.LoadSceneAsync("TrackGenerator");
             }
            

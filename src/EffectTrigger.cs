@@ -12,7 +12,10 @@ public class EffectTrigger : MonoBehaviour
     private float originalCurve;
     private float originalGrip;
     private float originalSteer;
-    private float timer = 0f;
+    private float floatingTimer = 0f;
+    private float deceleratedTimer = 0f;
+    private float acceleratedTimer = 0f;
+    private float skidTimer = 0f;
     bool beStopped = false;
     float FloatingTime;
     float antiGravity;
@@ -41,12 +44,11 @@ public class EffectTrigger : MonoBehaviour
             rb.AddForceAtPosition(antiGravity * rb.mass * Vector3.up, wheelLeftFront.transform.position);
             rb.AddForceAtPosition(antiGravity * rb.mass * Vector3.up, wheelRightBack.transform.position);
             rb.AddForceAtPosition(antiGravity * rb.mass * Vector3.up, wheelRightFront.transform.position);
-            // All timed effects share one timer, so several active together each make it reach 1 s
-            // sooner and count down faster.
-            timer += Time.deltaTime;
-            if (timer >= 1f)
+            // Each timed effect counts its own seconds, so effects active together keep their times.
+            floatingTimer += Time.deltaTime;
+            if (floatingTimer >= 1f)
             {
-                timer = 0;
+                floatingTimer = 0;
                 FloatingTime -= 1;
                 if (FloatingTime <= 0)
                 {
@@ -57,15 +59,14 @@ public class EffectTrigger : MonoBehaviour
         }
         if (beDecelerated == true)
         {
-            timer += Time.deltaTime;
-            if (timer >= 1f)
+            deceleratedTimer += Time.deltaTime;
+            if (deceleratedTimer >= 1f)
             {
-                timer = 0;
+                deceleratedTimer = 0;
                 deceleratedTime -= 1;
                 if (deceleratedTime <= 0)
                 {
-                    // Restores the TopSpeed saved on pickup; a later speed pickup overwrites that
-                    // saved value.
+                    // Restores the TopSpeed from before the first of the speed pickups.
                     player.baseStats.TopSpeed = originalSpeed;
                     beDecelerated = false;
                 }
@@ -73,10 +74,10 @@ public class EffectTrigger : MonoBehaviour
         }
         if (beAccelerated == true)
         {
-            timer += Time.deltaTime;
-            if (timer >= 1f)
+            acceleratedTimer += Time.deltaTime;
+            if (acceleratedTimer >= 1f)
             {
-                timer = 0;
+                acceleratedTimer = 0;
                 acceleratedTime -= 1;
                 if (acceleratedTime <= 0)
                 {
@@ -89,10 +90,10 @@ public class EffectTrigger : MonoBehaviour
         }
         if (beSkidded == true)
         {
-            timer += Time.deltaTime;
-            if (timer >= 1f)
+            skidTimer += Time.deltaTime;
+            if (skidTimer >= 1f)
             {
-                timer = 0;
+                skidTimer = 0;
                 skidTime -= 1;
                 if (skidTime <= 0)
                 {
@@ -120,12 +121,14 @@ public class EffectTrigger : MonoBehaviour
         }
         else if (other.gameObject.CompareTag("AccelerateEffect"))
         {
+            // Speed and curve are saved only when no effect has changed them yet, so they come
+            // back as they were before the first.
+            if (!beAccelerated)
+                originalCurve = player.baseStats.AccelerationCurve;
+            if (!beAccelerated && !beDecelerated)
+                originalSpeed = player.baseStats.TopSpeed;
             beAccelerated = true;
-            originalCurve = player.baseStats.AccelerationCurve;
             acceleratedTime = other.GetComponent<AccelerateEffect>().acceleratedTime;
-            // The current speed is saved before scaling, so a boost taken during another speed
-            // effect saves the already changed value.
-            originalSpeed = player.baseStats.TopSpeed;
             player.baseStats.TopSpeed = originalSpeed * other.GetComponent<AccelerateEffect>().acceleratedSpeed;
             player.baseStats.AccelerationCurve = other.GetComponent<AccelerateEffect>().newCurve;
             other.gameObject.SetActive(false);
@@ -137,9 +140,10 @@ public class EffectTrigger : MonoBehaviour
         }
         else if (other.gameObject.CompareTag("DecelerateEffect"))
         {
+            if (!beAccelerated && !beDecelerated)
+                originalSpeed = player.baseStats.TopSpeed;
             beDecelerated = true;
             deceleratedTime = other.GetComponent<DecelerateEffect>().deceleratedTime;
-            originalSpeed = player.baseStats.TopSpeed;
             player.baseStats.TopSpeed = originalSpeed * other.GetComponent<DecelerateEffect>().deceleratedSpeed;
             other.gameObject.SetActive(false);
         }
@@ -152,10 +156,14 @@ public class EffectTrigger : MonoBehaviour
         }
         else if (other.gameObject.CompareTag("SkidEffect"))
         {
+            // A skid taken during another keeps the grip and steer from before the first.
+            if (!beSkidded)
+            {
+                originalGrip = player.baseStats.Grip;
+                originalSteer = player.baseStats.Steer;
+            }
             beSkidded = true;
             skidTime = other.GetComponent<SkidEffect>().skidTime;
-            originalGrip = player.baseStats.Grip;
-            originalSteer = player.baseStats.Steer;
             player.baseStats.Grip = other.GetComponent<SkidEffect>().newGrip;
             player.baseStats.Steer = other.GetComponent<SkidEffect>().newSteer;
             // Grip and steer change first, then speed is scaled once.

@@ -97,6 +97,7 @@ public class MatchManager : MonoBehaviour
             // cannot survive, so it is ended early as a failed try.
             if (allCompetitorsHaveTime && slowestTime < lap.time)
             {
+                MusicPlayer.PauseTrackEvent?.Invoke();
                 stage = MatchStage.ReachedFinish;
                 lapStarted = false;
                 gameHUDScreen.UpdateLeaderboard(race.competitors);
@@ -297,8 +298,11 @@ public class MatchManager : MonoBehaviour
     public void GenerateNewTrack()
     {
         CloseMenu();
+        // A ready screen still waiting for its delay is not shown over the new track.
+        StopAllCoroutines();
         if (iObjectPlacer)
         {
+            PlaceOnTrackPathGizmo.ObstraclePlaced -= OnObstraclePlaced;
             Destroy(iObjectPlacer.gameObject);
         }
 
@@ -418,6 +422,8 @@ public class MatchManager : MonoBehaviour
             if (race.GetCurrentCompetitor().tries > 0)
             {
                 MusicPlayer.PauseTrackEvent?.Invoke();
+                // The running lap ends here, so its time and recording stop during the countdown.
+                lapStarted = false;
                 SetNewCarPosition(carStartPos, carStartRotation, this.race.GetCurrentCompetitor().profile.color);
                 ConfirmPlayerReady();
             }

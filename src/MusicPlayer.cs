@@ -147,14 +147,16 @@ public class MusicPlayer : MonoBehaviour
             this.source.Pause();
         }
         this.source.volume = this.interpolatedVolume;
-        // When the track's remaining time runs out, a different random track is chosen.
+        // When the track's remaining time runs out, a different random track is chosen. The time
+        // stands still while Pause holds the source, so a paused player stays paused.
         if (this.currentTrackPlayTime <= 0)
         {
             this.source.Pause();
             this.SetNextTrack();
             this.source.Play();
         }
-        this.currentTrackPlayTime -= Time.deltaTime;
+        if (this.source.isPlaying || this.volume > 0)
+            this.currentTrackPlayTime -= Time.deltaTime;
     }
 
     private void StartNextTrackIfPaused()
@@ -162,7 +164,7 @@ public class MusicPlayer : MonoBehaviour
         if (!this.source.isPlaying)
         {
             this.SetNextTrack();
-            this.source.Play();
+            this.Play();
         }
     }
     

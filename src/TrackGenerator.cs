@@ -348,8 +348,9 @@ public class TrackGenerator : MonoBehaviour
 
     void updateBoundingBox()
     {
-        boundingBox = new Bounds();
         var meshRenderer = GetComponentsInChildren<MeshRenderer>();
+        // The box starts from the first renderer, not from the world origin.
+        boundingBox = meshRenderer.Length > 0 ? meshRenderer[0].bounds : new Bounds();
 
         foreach (MeshRenderer renderer in meshRenderer)
         {

@@ -98,4 +98,20 @@ public class CarTests
             Assert.Equal(original, Car().baseStats);
         }
     }
+
+    [Fact]
+    public void EffectsTakenTogetherPutTheStatsFromBeforeTheFirstBack()
+    {
+        // A boost then a slowdown, and two skids.
+        foreach (var (first, second) in new[] { (1, 2), (5, 0) })
+        {
+            GameObject[] pickups = PlaceAndStartLap((30, first), (30, second));
+            ArcadeCarController.Stats original = Car().baseStats;
+            Play.Drive(() => !pickups[0].activeSelf, 10);
+            Play.Drive(() => !pickups[1].activeSelf, 10);
+            Assert.NotEqual(original, Car().baseStats);
+            Engine.Run(3.2f);
+            Assert.Equal(original, Car().baseStats);
+        }
+    }
 }

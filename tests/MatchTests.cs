@@ -156,6 +156,10 @@ public class MatchTests
 
         Play.Tap("T");
         Assert.Contains("countDownText: 3", Play.Screen());
+        // The restarted lap's time stands still through the countdown.
+        string time = Play.Screen().Split('\n').Single(l => l.Contains("HUD/scoreText"));
+        Engine.Run(1);
+        Assert.Contains(time, Play.Screen());
         Play.Until(() => !Play.Screen().Contains("countDownText"), 4);
         Play.Tap("T");
         Play.Until(() => !Play.Screen().Contains("countDownText"), 4);

@@ -52,5 +52,12 @@ public class MusicTests
         Engine.Run(0.1f);
         Assert.Equal(0f, source.volume, 3);
         Assert.False(source.isPlaying);
+        // It stays paused past the end of its track, until a new race starts the music again.
+        Engine.Run(source.clip.length + 1);
+        Assert.False(source.isPlaying);
+        MusicPlayer.StartNextTrackIfPausedEvent();
+        Engine.Run(0.1f);
+        Assert.True(source.isPlaying);
+        Assert.Equal(0.1f, source.volume, 3);
     }
 }
