@@ -103,7 +103,7 @@ public class CarGhost : MonoBehaviour
         foreach (Transform child in transform)
         {
             MeshRenderer meshRenderer = child.gameObject.GetComponent<MeshRenderer>();
-            if ((meshRenderer != null))
+            if (meshRenderer != null)
             {
                 Material[] sharedMaterials = new Material[meshRenderer.materials.Length];
 

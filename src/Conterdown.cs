@@ -21,7 +21,7 @@ public class Conterdown : MonoBehaviour
         // Minutes and seconds are taken before the decrement, so the text shows the value from the
         // start of this second.
         int minute = (int)(GameTime /60);
-        float second = (GameTime % 60);
+        float second = GameTime % 60;
 
         timer += Time.deltaTime;
         

@@ -16,6 +16,6 @@ public class CurrentSpeed : MonoBehaviour
     {
         // Shows rigidbody speed in Unity units per second with the fraction dropped, e.g. 12.9
         // shows as 12.
-        textObject.text = "Your Speed is: "+(System.Math.Truncate(player.Rigidbody.velocity.magnitude)).ToString();
+        textObject.text = "Your Speed is: "+System.Math.Truncate(player.Rigidbody.velocity.magnitude).ToString();
     }
 }

@@ -52,7 +52,7 @@ public class EffectTrigger : MonoBehaviour
                 FloatingTime -= 1;
                 if (FloatingTime <= 0)
                 {
-                    player.GetComponent<ArcadeCarController>().EnableDriving();
+                    player.EnableDriving();
                     beStopped = false;
                 }
             }

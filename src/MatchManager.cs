@@ -103,8 +103,7 @@ public class MatchManager : MonoBehaviour
                 gameHUDScreen.UpdateLeaderboard(race.competitors);
                 race.FilterCompetitorsWithNoTries();
                 reachedFinishScreen.Enable();
-                string text = "Try Again!";
-                reachedFinishScreen.SetTexts(text, 0F);
+                reachedFinishScreen.SetTexts("Try Again!", 0F);
                 reachedFinishScreen.SetLeaderboard(race.GetCompleteLeaderboard());
             }
         }

@@ -60,15 +60,15 @@ public class MusicPlayer : MonoBehaviour
         {
             if (fadeType == FadeType.FadeIn)
             {
-                return Mathf.SmoothStep(0f, 1f, InterpolationValue((currentTime)));
+                return Mathf.SmoothStep(0f, 1f, InterpolationValue(currentTime));
             }
 
             if (fadeType == FadeType.FadeOut)
             {
-                return Mathf.SmoothStep(1f, 0f, InterpolationValue((currentTime)));
+                return Mathf.SmoothStep(1f, 0f, InterpolationValue(currentTime));
             }
             
-            return Mathf.Max(Mathf.SmoothStep(1f, 0f, InterpolationValue((currentTime))), Mathf.SmoothStep(0f, 1f, InterpolationValue((currentTime))));
+            return Mathf.Max(Mathf.SmoothStep(1f, 0f, InterpolationValue(currentTime)), Mathf.SmoothStep(0f, 1f, InterpolationValue(currentTime)));
         }
 
         public bool Done(double currentTime)

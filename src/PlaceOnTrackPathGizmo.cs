@@ -51,7 +51,7 @@ public class PlaceOnTrackPathGizmo : MonoBehaviour
         this.path = GetComponent<PathCreator>();
         this.path.bezierPath = path;
         // Setting active triggers OnEnable, which needs path already set.
-        gameObject.SetActive(true); ;
+        gameObject.SetActive(true);
 
         effectModuleIndex = 0;
         UpdateEffectModulePreview();

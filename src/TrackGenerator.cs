@@ -200,7 +200,7 @@ public class TrackGenerator : MonoBehaviour
                         for (int i = 1; i< trackSteps.Count-1; i++)
                         {
                             addPathPoints(trackSteps[i].trackChunk.gameObject.transform, waypoints);
-                        };
+                        }
                         // true closes the path, joining the last point back to the first.
                         var path = new BezierPath(waypoints, true);
                         path.GlobalNormalsAngle = 90f;
