@@ -11,9 +11,8 @@ public static class Converter
         // Example: 75.456 s gives 1 minute, 15 seconds and 45 hundredths, shown as "1:15,45".
         int minutes = Mathf.FloorToInt(time / 60F);
         int seconds = Mathf.FloorToInt(time % 60F);
-        // This field holds hundredths of a second, not milliseconds.
-        int milliseconds = Mathf.FloorToInt(time * 100F) % 100;
-        return string.Format("{0:0}:{1:00},{2:00}", minutes, seconds, milliseconds);
+        int hundredths = Mathf.FloorToInt(time * 100F) % 100;
+        return string.Format("{0:0}:{1:00},{2:00}", minutes, seconds, hundredths);
     }
 
     /// <summary>
@@ -25,7 +24,7 @@ public static class Converter
         // Each value is cast to float before flooring, so very long times lose precision.
         int minutes = Mathf.FloorToInt((float)(time / 60F));
         int seconds = Mathf.FloorToInt((float)(time % 60F));
-        int milliseconds = Mathf.FloorToInt((float)(time * 100F)) % 100;
-        return string.Format("{0:0}:{1:00},{2:00}", minutes, seconds, milliseconds);
+        int hundredths = Mathf.FloorToInt((float)(time * 100F)) % 100;
+        return string.Format("{0:0}:{1:00},{2:00}", minutes, seconds, hundredths);
     }
 }

@@ -188,11 +188,11 @@ public class TrackGenerator : MonoBehaviour
                     }
                     else
                     {
-                        foreach(var Step in trackSteps)
+                        foreach(var step in trackSteps)
                         {
                             // Chunk colliders are removed before the path is built so they no
                             // longer trigger.
-                            Destroy(Step.collider);
+                            Destroy(step.collider);
                         }
                         List<Transform> waypoints = new List<Transform>();
                         // The first and last chunks, start and finish, are skipped; the path uses
